@@ -16,7 +16,7 @@ public class FPSDisplay : MonoBehaviour
         }
         else
         {
-            Destroy(fpsDisplay);
+            Destroy(gameObject);
         }
     }
 

@@ -159,6 +159,7 @@ public class GameManager : MonoBehaviour
 
     public void ContinueGame()
     {
+        panelMainMenu.SetActive(false);
         gameManager.FadeAndLoadLevel();
     }
 
@@ -188,8 +189,9 @@ public class GameManager : MonoBehaviour
     {
         panelEndGame.SetActive(false);
         gameState = GameState.MAIN_MENU;
-        // DeleteAll also removes saved volume levels, not only game progress.
         PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetFloat("volumeMusic", volumeMusic);
+        PlayerPrefs.SetFloat("volumeSound", volumeSound);
         savedPortalNumber = 0;
         crystalsCollected = 0;
         savedLevelName = "MainScene";
@@ -216,6 +218,8 @@ public class GameManager : MonoBehaviour
     public void NewGameStart()
     {
         PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetFloat("volumeMusic", volumeMusic);
+        PlayerPrefs.SetFloat("volumeSound", volumeSound);
         savedPortalNumber = 0;
         crystalsCollected = 0;
         savedLevelName = "MainScene";

@@ -66,7 +66,8 @@ public class LampBehaviourScript : MonoBehaviour {
 			GetLamp();
 		}
 		
-		if (Input.GetButtonDown("Drop")) {
+		if (Input.GetButtonDown("Drop") && isTaken) {
+			PutLamp();
 		}
 
 		// The lamp shines only while carried and the right trigger is past halfway.

@@ -174,8 +174,9 @@ public class PolygonClipManager : MonoBehaviour {
 
 			else {
 
-				// A shadow touched by no light keeps its current collider paths and is only
-				// re-enabled.
+				// A shadow touched by no light gets its whole shape back and is re-enabled.
+				shadowScript.normalCollider.pathCount = 1;
+				shadowScript.normalCollider.SetPath(0, shadowScript.polygon);
 				if (!shadowScript.normalCollider.enabled)
 					shadowScript.normalCollider.enabled = true;
 			}
