@@ -196,7 +196,7 @@ public static class Scenes {
 	static void Rooftop1 () {
 		Music();
 		MainCamera(HeroBehaviourScript.hero.transform);
-		PortalBehaviourScript startPortal = Portal("StartPortal", null, new Vector2(0, 1), "", false);
+		PortalBehaviourScript startPortal = Portal("StartPortal", null, new Vector2(-2, 1), "", false);
 		LevelScript level = Level("Rooftop1", startPortal);
 		startPortal.transform.parent = level.transform;
 		Ground(level.transform, new Vector2(5, -0.5f), 20f);
