@@ -122,9 +122,15 @@ public static class Scenes {
 		return Make("MusicManager", null, Vector2.zero, typeof(AudioSource), typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>();
 	}
 
+	/// <summary>
+	/// A level's root, holding its start portals.
+	/// </summary>
 	public static LevelScript Level (string name, params PortalBehaviourScript[] startPortals) {
 		LevelScript level = Make(name, null, Vector2.zero, typeof(LevelScript)).GetComponent<LevelScript>();
 		level.startPortals = Array.ConvertAll(startPortals, p => p.transform);
+		foreach (Transform portal in level.startPortals) {
+			portal.parent = level.transform;
+		}
 		return level;
 	}
 
@@ -181,7 +187,6 @@ public static class Scenes {
 
 		PortalBehaviourScript startPortal = Portal("StartPortal", null, new Vector2(0, 1), "", false);
 		LevelScript level = Level("Level1", startPortal);
-		startPortal.transform.parent = level.transform;
 		level.gameObject.AddComponent<PolygonClipManager>();
 		level.gameObject.AddComponent<CollisionManager>();
 		Ground(level.transform, new Vector2(10, -0.5f), 40f);
@@ -198,7 +203,6 @@ public static class Scenes {
 		MainCamera(HeroBehaviourScript.hero.transform);
 		PortalBehaviourScript startPortal = Portal("StartPortal", null, new Vector2(-2, 1), "", false);
 		LevelScript level = Level("Rooftop1", startPortal);
-		startPortal.transform.parent = level.transform;
 		Ground(level.transform, new Vector2(5, -0.5f), 20f);
 		Portal("PortalToMainScene", level.transform, new Vector2(6, 1), "MainScene", true);
 	}

@@ -237,14 +237,15 @@ namespace UnityEngine
 		internal static void Step(float step)
 		{
 			List<Rigidbody2D> bodies = Engine.Live<Rigidbody2D>().ToList();
+			// Collision messages report the velocities that the bodies came in with.
 			Dictionary<Rigidbody2D, Vector2> velocities = new Dictionary<Rigidbody2D, Vector2>();
 			foreach (Rigidbody2D body in bodies) {
+				velocities[body] = body.velocity;
 				if (!body.isKinematic) {
 					body.velocity += (gravity * body.gravityScale + body.force / body.mass) * step;
 					body.position += body.velocity * step;
 				}
 				body.force = Vector2.zero;
-				velocities[body] = body.velocity;
 			}
 
 			List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
