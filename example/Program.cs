@@ -15,6 +15,8 @@ public static class Program {
 		Engine.SetPlayerPrefsFile("playerprefs.txt");
 		Scenes.Register();
 		Engine.LoadFirstScene();
+		// The first frame shows the menu before any input is read.
+		Engine.Run(1f / 60f);
 		string line;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null) {
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
