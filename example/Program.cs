@@ -37,6 +37,7 @@ public static class Program {
 				default: Console.WriteLine("Unknown command: " + line); break;
 			}
 		}
+		Application.Quit();
 	}
 
 	/// <summary>

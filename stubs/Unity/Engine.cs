@@ -167,7 +167,15 @@ namespace UnityEngine
 				return false;
 			}
 			int count = m.GetParameters().Length;
-			object result = m.Invoke(c, count == 0 ? null : args != null && args.Length == count ? args : args == null ? new object[count] : args.Take(count).ToArray());
+			object result;
+			try {
+				result = m.Invoke(c, count == 0 ? null : args != null && args.Length == count ? args : args == null ? new object[count] : args.Take(count).ToArray());
+			}
+			catch (TargetInvocationException e) {
+				// As in Unity, a script's exception is logged and the frame goes on.
+				Debug.LogError(e.InnerException);
+				return true;
+			}
 			if (result is IEnumerator routine && c is MonoBehaviour behaviour) {
 				StartCoroutine(behaviour, routine);
 			}

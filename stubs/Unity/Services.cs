@@ -106,7 +106,12 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static void Quit() { Engine.quitRequested = true; }
+		/// <summary>As in Unity, PlayerPrefs are written when the application quits.</summary>
+		public static void Quit()
+		{
+			Engine.quitRequested = true;
+			PlayerPrefs.Save();
+		}
 	}
 
 	public enum CursorLockMode { None, Locked, Confined }
