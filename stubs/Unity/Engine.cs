@@ -219,12 +219,23 @@ namespace UnityEngine
 			return objects.Where(go => !go.destroyed && go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).Where(c => !c.destroyed);
 		}
 
+		/// <summary>Destroyed, or to be destroyed at the end of this frame.</summary>
+		static bool Doomed(Component c)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent) {
+				if (toDestroy.Contains(t.gameObject)) {
+					return true;
+				}
+			}
+			return c.destroyed || toDestroy.Contains(c);
+		}
+
 		static void RunStarts()
 		{
 			List<Behaviour> starting;
 			do {
 				starting = objects.ToList().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Behaviour>())
-					.Where(b => b.awoken && !b.started && b.enabled && !b.destroyed).ToList();
+					.Where(b => b.awoken && !b.started && b.enabled && !Doomed(b)).ToList();
 				foreach (Behaviour b in starting) {
 					if (b && !b.started) {
 						b.started = true;

@@ -173,7 +173,6 @@ namespace UnityEngine
 			keys[time] = value;
 			return keys.IndexOfKey(time);
 		}
-		public int length { get { return keys.Count; } }
 	}
 
 	public class ParticleSystem : Component
