@@ -343,7 +343,7 @@ namespace UnityEngine
 			Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
 			GameObject source = GameObjectOf(original);
 			List<KeyValuePair<Component, Component>> made = new List<KeyValuePair<Component, Component>>();
-			GameObject copy = Copy(source, copies, made);
+			GameObject copy = Copy(source, null, copies, made);
 			foreach (KeyValuePair<Component, Component> pair in made) {
 				foreach (FieldInfo field in SerializedFields(pair.Key.GetType())) {
 					field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), copies));
@@ -360,7 +360,7 @@ namespace UnityEngine
 			return copies[original];
 		}
 
-		static GameObject Copy(GameObject source, Dictionary<Object, Object> copies, List<KeyValuePair<Component, Component>> made)
+		static GameObject Copy(GameObject source, Transform parent, Dictionary<Object, Object> copies, List<KeyValuePair<Component, Component>> made)
 		{
 			bool wasMakingPrefabs = makingPrefabs;
 			makingPrefabs = false;
@@ -369,6 +369,7 @@ namespace UnityEngine
 			copy.tag = source.tag;
 			copy.layer = source.layer;
 			copy.active = source.active;
+			copy.transform.parent = parent;
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
 			copy.transform.localScale = source.transform.localScale;
@@ -384,7 +385,7 @@ namespace UnityEngine
 				made.Add(new KeyValuePair<Component, Component>(c, made1));
 			}
 			foreach (Transform child in source.transform) {
-				Copy(child.gameObject, copies, made).transform.SetParent(copy.transform);
+				Copy(child.gameObject, copy.transform, copies, made);
 			}
 			return copy;
 		}
