@@ -192,8 +192,6 @@ namespace UnityEngine
 			return received;
 		}
 
-		internal static void SendPhysics(Component c, string method, object argument) { Send(c.gameObject, method, argument); }
-
 		static List<Behaviour> Running()
 		{
 			List<Behaviour> running = new List<Behaviour>();

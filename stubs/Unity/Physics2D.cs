@@ -293,14 +293,14 @@ namespace UnityEngine
 					touching[key] = new[] { a, b };
 					string phase = contacts.ContainsKey(key) ? "Stay2D" : "Enter2D";
 					if (a.isTrigger || b.isTrigger) {
-						messages.Add(() => Engine.SendPhysics(a, "OnTrigger" + phase, b));
-						messages.Add(() => Engine.SendPhysics(b, "OnTrigger" + phase, a));
+						messages.Add(() => Engine.Send(a.gameObject, "OnTrigger" + phase, b));
+						messages.Add(() => Engine.Send(b.gameObject, "OnTrigger" + phase, a));
 					}
 					else {
 						Vector2 va = bodyA ? velocities[bodyA] : Vector2.zero, vb = bodyB ? velocities[bodyB] : Vector2.zero;
 						Vector2 normal = Separation(boxes[0], boxes[1], out float depth);
-						messages.Add(() => Engine.SendPhysics(a, "OnCollision" + phase, Collide(b, va - vb, normal)));
-						messages.Add(() => Engine.SendPhysics(b, "OnCollision" + phase, Collide(a, vb - va, -normal)));
+						messages.Add(() => Engine.Send(a.gameObject, "OnCollision" + phase, Collide(b, va - vb, normal)));
+						messages.Add(() => Engine.Send(b.gameObject, "OnCollision" + phase, Collide(a, vb - va, -normal)));
 					}
 				}
 			}
@@ -308,8 +308,8 @@ namespace UnityEngine
 				Collider2D a = pair.Value[0], b = pair.Value[1];
 				string method = a.isTrigger || b.isTrigger ? "OnTriggerExit2D" : "OnCollisionExit2D";
 				if (a && b) {
-					messages.Add(() => Engine.SendPhysics(a, method, method == "OnTriggerExit2D" ? (object)b : Collide(b, Vector2.zero, Vector2.zero)));
-					messages.Add(() => Engine.SendPhysics(b, method, method == "OnTriggerExit2D" ? (object)a : Collide(a, Vector2.zero, Vector2.zero)));
+					messages.Add(() => Engine.Send(a.gameObject, method, method == "OnTriggerExit2D" ? (object)b : Collide(b, Vector2.zero, Vector2.zero)));
+					messages.Add(() => Engine.Send(b.gameObject, method, method == "OnTriggerExit2D" ? (object)a : Collide(a, Vector2.zero, Vector2.zero)));
 				}
 			}
 			contacts = touching;
