@@ -167,6 +167,7 @@ public class GameManager : MonoBehaviour
     {
         Time.timeScale = 1f;
         panelPause.SetActive(false);
+        panelOptions.SetActive(false);
         gameState = GameState.GAME;
         AudioListener.pause = false;
     }
@@ -196,13 +197,13 @@ public class GameManager : MonoBehaviour
         crystalsCollected = 0;
         savedLevelName = "MainScene";
         SaveGame();
-        CameraFade.StartAlphaFade(Color.black, false, 2, 0, () => { LoadLevel("MainScene"); });
+        CameraFade.StartAlphaFade(Color.black, false, 2, 0, () => { SceneManager.LoadScene("MainScene"); });
 		Destroy (this);
     }
 
     public void NewGame()
     {
-        if (savedLevelName == "MainScene")
+        if (savedLevelName == "MainScene" || string.IsNullOrEmpty(savedLevelName))
         {
             panelMainMenu.SetActive(false);
             NewGameStart();
@@ -217,6 +218,7 @@ public class GameManager : MonoBehaviour
 
     public void NewGameStart()
     {
+        panelNewGame.SetActive(false);
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetFloat("volumeMusic", volumeMusic);
         PlayerPrefs.SetFloat("volumeSound", volumeSound);

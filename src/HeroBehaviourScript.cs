@@ -216,13 +216,16 @@ public class HeroBehaviourScript : MonoBehaviour {
 			else {
 				BreakPullJoint();
 			}
-			// Airborne, the grab survives only until the third Update spent off the ground.
+			// Airborne, the grab survives only until the third Update in a row spent off the ground.
 			if (!grounded) {
 				breakCounter++;
 				if (breakCounter == 3) {
 					BreakPullJoint();
 					breakCounter = 0;
 				}
+			}
+			else {
+				breakCounter = 0;
 			}
 		}
 

@@ -179,6 +179,8 @@ public class PortalBehaviourScript : MonoBehaviour {
 		else {
 			if (HeroBehaviourScript.heroScript.hasLamp && HeroBehaviourScript.heroScript.lamp) {
 				Destroy(HeroBehaviourScript.heroScript.lamp.gameObject);
+				HeroBehaviourScript.heroScript.hasLamp = false;
+				HeroBehaviourScript.heroScript.lamp = null;
 			}
 		}
 

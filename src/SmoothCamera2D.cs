@@ -53,14 +53,11 @@ public class SmoothCamera2D : MonoBehaviour
 					finalPos.x = cameraBounds.max.x - horzExtent / 2f;
 				}
 				//If size is larger, than just center
-				if (cameraBounds.min.x > finalPos.x - horzExtent / 2f) {
-					if (cameraBounds.max.x < finalPos.x + horzExtent / 2f) {
-						finalPos.x = (cameraBounds.min.x + cameraBounds.max.x) / 2f;
-					}
+				if (cameraBounds.size.x < horzExtent) {
+					finalPos.x = (cameraBounds.min.x + cameraBounds.max.x) / 2f;
 				}
 			}
 
-			// When the bounds are smaller than the view, the max clamp runs last and wins.
 			if (isYLocked) {
 				if (finalPos.y - vertExtent / 2f < cameraBounds.min.y) {
 					finalPos.y = cameraBounds.min.y + vertExtent / 2f;
@@ -68,6 +65,10 @@ public class SmoothCamera2D : MonoBehaviour
 
 				if (finalPos.y + vertExtent / 2f > cameraBounds.max.y) {
 					finalPos.y = cameraBounds.max.y - vertExtent / 2f;
+				}
+				//If size is larger, than just center
+				if (cameraBounds.size.y < vertExtent) {
+					finalPos.y = (cameraBounds.min.y + cameraBounds.max.y) / 2f;
 				}
 			}
 				

@@ -206,19 +206,26 @@ namespace DG.Tweening
 				(a, b, t) => new Vector3(a.x + Mathf.DeltaAngle(a.x, b.x) * t, a.y + Mathf.DeltaAngle(a.y, b.y) * t, a.z + Mathf.DeltaAngle(a.z, b.z) * t));
 		}
 
+		/// <summary>Moves a body as MovePosition does: the next physics step gives it the velocity of the move.</summary>
+		static void Move(Rigidbody2D body, Vector2 position)
+		{
+			body.moved += position - body.position;
+			body.position = position;
+		}
+
 		public static Tweener DOMove(this Rigidbody2D body, Vector2 endValue, float duration)
 		{
-			return DOTween.Tween(body, () => body.position, v => body.position = v, endValue, duration, (a, b, t) => (Vector2)Lerp(a, b, t));
+			return DOTween.Tween(body, () => body.position, v => Move(body, v), endValue, duration, (a, b, t) => (Vector2)Lerp(a, b, t));
 		}
 
 		public static Tweener DOMoveX(this Rigidbody2D body, float endValue, float duration)
 		{
-			return DOTween.Tween(body, () => body.position.x, x => body.position = new Vector2(x, body.position.y), endValue, duration, Lerp);
+			return DOTween.Tween(body, () => body.position.x, x => Move(body, new Vector2(x, body.position.y)), endValue, duration, Lerp);
 		}
 
 		public static Tweener DOMoveY(this Rigidbody2D body, float endValue, float duration)
 		{
-			return DOTween.Tween(body, () => body.position.y, y => body.position = new Vector2(body.position.x, y), endValue, duration, Lerp);
+			return DOTween.Tween(body, () => body.position.y, y => Move(body, new Vector2(body.position.x, y)), endValue, duration, Lerp);
 		}
 
 		public static void DOPause(this Rigidbody2D body) { DOTween.Pause(body, true); }

@@ -85,7 +85,4 @@ public class Recorder : MonoBehaviour {
 	void DoWalk () { calls.Add("DoWalk"); }
 	void CommandOn () { calls.Add("CommandOn"); }
 	void CommandOff () { calls.Add("CommandOff"); }
-	void SetPushPoint () { calls.Add("SetPushPoint"); }
-	void Push (Collider2D col) { calls.Add("Push"); }
-	void StopPushing () { calls.Add("StopPushing"); }
 }

@@ -81,6 +81,9 @@ public class LevelTests : GameTest {
 		Build(() => Scenes.Level("WithoutBulb", Scenes.Portal("C", null, new Vector2(0, 1), "", false)));
 		Engine.Run(0.05f);
 		Assert.True(Hero.lamp == null);
+		Build(() => Scenes.Level("WithBulbAgain", Scenes.Portal("D", null, new Vector2(0, 1), "", false)).heroHasBulb = true);
+		Engine.Run(0.05f);
+		Assert.True(Hero.hasLamp && Hero.lamp);
 	}
 
 	[Fact]

@@ -37,7 +37,6 @@ public class MenuTests : GameTest {
 
 	[Fact]
 	public void NewGameWithoutProgressStartsAtOnceKeepingTheVolumes () {
-		PlayerPrefs.SetString("savedLevelName", "MainScene");
 		PlayerPrefs.SetInt("crystalsCollected", 4);
 		PlayerPrefs.SetFloat("volumeMusic", -10f);
 		StartMainScene(0.05f);
@@ -61,6 +60,7 @@ public class MenuTests : GameTest {
 		Assert.Equal(GameManager.GameState.MAIN_MENU, GameManager.gameState);
 		Click("NewGameStart");
 		Engine.Run(0.12f);
+		Assert.False(Manager.panelNewGame.activeSelf);
 		Assert.Equal(GameManager.GameState.GAME, GameManager.gameState);
 		Assert.Equal("MainScene", PlayerPrefs.GetString("savedLevelName"));
 	}
@@ -81,15 +81,20 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
-	public void CancelPausesAndResumes () {
+	public void CancelPausesAndResumesClosingTheOptionsOpenedFromPause () {
 		Play();
 		Hold("Cancel", 0.05f);
 		Assert.True(Manager.panelPause.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(AudioListener.pause);
 		Assert.Same(Manager.panelPauseDefaultButton, EventSystem.current.currentSelectedGameObject);
-		Hold("Cancel", 0.05f);
+		Click("OptionsEnter");
 		Assert.False(Manager.panelPause.activeSelf);
+		Click("OptionsExit");
+		Assert.True(Manager.panelPause.activeSelf);
+		Click("OptionsEnter");
+		Hold("Cancel", 0.05f);
+		Assert.False(Manager.panelPause.activeSelf || Manager.panelOptions.activeSelf || Manager.panelMainMenu.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 		Hold("Cancel", 0.05f);
 		Click("ResumeGame");
@@ -131,17 +136,6 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
-	public void OptionsFromPauseReturnToPause () {
-		Play();
-		Hold("Cancel", 0.05f);
-		Click("OptionsEnter");
-		Assert.False(Manager.panelPause.activeSelf);
-		Click("OptionsExit");
-		Assert.True(Manager.panelPause.activeSelf);
-		Assert.False(Manager.panelMainMenu.activeSelf);
-	}
-
-	[Fact]
 	public void ExitQuits () {
 		StartMainScene();
 		Click("Exit");
@@ -167,6 +161,9 @@ public class MenuTests : GameTest {
 		Assert.Equal("MainScene", PlayerPrefs.GetString("savedLevelName"));
 		Assert.Equal(0, PlayerPrefs.GetInt("crystalsCollected"));
 		Assert.Equal(-15f, PlayerPrefs.GetFloat("volumeSound"));
+		Hold("Cancel", 0.05f);
+		Assert.False(Manager.panelPause.activeSelf);
+		Assert.Equal(GameManager.GameState.MAIN_MENU, GameManager.gameState);
 	}
 
 	[Fact]
@@ -308,10 +305,11 @@ public class HeroTests : GameTest {
 	}
 
 	[Fact]
-	public void GrabJoinsTheNearerObjectUntilReleasedOrAirborne () {
+	public void GrabJoinsTheNearerObjectUntilReleasedOrThreeUpdatesInARowInTheAir () {
 		StartMainScene();
 		Rigidbody2D near = Build(() => Block("Near", new Vector2(0.75f, 0.5f), 0.6f, 1f, "Normal Objects", false, typeof(Rigidbody2D))).GetComponent<Rigidbody2D>();
 		Build(() => Block("Far", new Vector2(-0.85f, 0.5f), 0.6f, 1f, "Normal Objects", false, typeof(Rigidbody2D)));
+		GameObject ground = Object.FindObjectsOfType<LevelScript>()[0].transform.Cast<Transform>().First(t => t.name == "Ground").gameObject;
 		Engine.Run(0.1f);
 		Hold("Grab", 0.05f);
 		Assert.Same(near, Hero.pullJoint.connectedBody);
@@ -319,9 +317,14 @@ public class HeroTests : GameTest {
 		Engine.Run(0.02f);
 		Assert.Null(Hero.pullJoint.connectedBody);
 		Engine.SetButton("Grab", true);
-		Engine.Run(0.05f);
-		Hero.transform.position = new Vector3(0, 3, 0);
-		Engine.Run(0.1f);
+		// The ground goes for one frame in four, which never leaves the hero three updates in a row in the air.
+		for (int frame = 1; frame < 13; frame++) {
+			ground.SetActive(frame % 4 != 0);
+			Engine.Frame(0.02f);
+		}
+		Assert.Same(near, Hero.pullJoint.connectedBody);
+		ground.SetActive(false);
+		Engine.Run(0.04f);
 		Assert.Null(Hero.pullJoint.connectedBody);
 	}
 

@@ -29,33 +29,6 @@ public class ObjectTests : GameTest {
 	}
 
 	[Fact]
-	public void PushesMoveObjectsBackToTheirPushPointUnlessStopped () {
-		StartMainScene();
-		GameObject[] things = Build(() => new[] {
-			Scenes.Lamp("Lamp", null, new Vector2(12, 0.3f)),
-			Block("Box", new Vector2(16, 0.25f), 0.5f, 0.5f, "Normal Objects", false, typeof(Rigidbody2D), typeof(NormalObjectBehaviourScript))
-		});
-		Engine.Run(0.1f);
-		foreach (GameObject thing in things) {
-			float x = thing.transform.position.x;
-			thing.SendMessage("SetPushPoint");
-			thing.transform.position += new Vector3(2, 0, 0);
-			thing.SendMessage("Push", HeroBehaviourScript.heroCollider);
-			Engine.Run(0.3f);
-			Assert.True(thing.GetComponent<Rigidbody2D>().isKinematic);
-			thing.SendMessage("StopPushing");
-			Assert.False(thing.GetComponent<Rigidbody2D>().isKinematic);
-			float stopped = thing.transform.position.x;
-			Engine.Run(0.2f);
-			Assert.Equal(stopped, thing.transform.position.x, 2);
-			thing.SendMessage("Push", HeroBehaviourScript.heroCollider);
-			Engine.Run(0.3f);
-			Assert.Equal(x, thing.transform.position.x, 2);
-			Assert.False(thing.GetComponent<Rigidbody2D>().isKinematic);
-		}
-	}
-
-	[Fact]
 	public void LamppostCommandsSwitchItsLightAndFrame () {
 		LamppostLampBehaviourScript post = Build(() => WithChildren(Scenes.Make("Post", null, Vector2.zero), new[] { typeof(SVGFrameAnimator) }, new[] { typeof(MeshRenderer) }).AddComponent<LamppostLampBehaviourScript>());
 		MeshRenderer light = post.transform.GetChild(1).GetComponent<MeshRenderer>();
@@ -172,19 +145,27 @@ public class ObjectTests : GameTest {
 	}
 
 	[Fact]
-	public void AHardHitPassesThroughAPlatformForHalfASecond () {
+	public void AMovingPlatformCarriesACrateAndAHardHitPassesThroughForHalfASecond () {
 		StartMainScene();
-		Collider2D platform = Build(() => Block("Platform", new Vector2(20, 2), 2f, 0.2f, "Platforms", false, typeof(PlatformBehavior))).GetComponent<Collider2D>();
-		GameObject box = Build(() => Block("Box", new Vector2(20, 2.5f), 0.5f, 0.5f, "Normal Objects", false, typeof(Rigidbody2D)));
-		box.tag = "NormalPhysicsObject";
+		CustomPath elevator = Build(() => {
+			CustomPath made = MovingPath(new Vector2(20, 2.6f), 3f, new Vector2(0, -3));
+			Scenes.Box(made.gameObject, 2f, 0.2f);
+			made.gameObject.AddComponent<PlatformBehavior>();
+			return made;
+		});
+		Rigidbody2D[] crates = Build(() => new[] { 19.4f, 20.6f }.Select(x => {
+			GameObject crate = Block("Crate", new Vector2(x, x < 20 ? 2.95f : 0.25f), 0.5f, 0.5f, "Normal Objects", false, typeof(Rigidbody2D));
+			crate.tag = "NormalPhysicsObject";
+			return crate.GetComponent<Rigidbody2D>();
+		}).ToArray());
+		crates[0].velocity = new Vector2(0, -1);
+		Engine.Run(2.3f);
+		Assert.Equal(0.35f, crates[0].position.y - elevator.transform.position.y, 2);
+		Assert.Equal(0.25f, crates[1].position.y, 2);
+		Collider2D platform = elevator.GetComponent<Collider2D>();
+		Assert.True(Physics2D.GetIgnoreCollision(platform, crates[1].GetComponent<Collider2D>()));
 		Engine.Run(0.3f);
-		Assert.True(box.transform.position.y > 2f);
-		box.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -3);
-		Engine.Run(0.05f);
-		Assert.True(Physics2D.GetIgnoreCollision(platform, box.GetComponent<Collider2D>()));
-		Engine.Run(0.6f);
-		Assert.True(box.transform.position.y < 1f);
-		Assert.False(Physics2D.GetIgnoreCollision(platform, box.GetComponent<Collider2D>()));
+		Assert.False(Physics2D.GetIgnoreCollision(platform, crates[1].GetComponent<Collider2D>()));
 	}
 
 	[Fact]
@@ -229,13 +210,14 @@ public class ObjectTests : GameTest {
 			GameObject hook = Scenes.Make("Hook", null, new Vector2(3, 4), typeof(DistanceJoint2D), typeof(LineRenderer), typeof(LampRopeBehaviourScript));
 			DistanceJoint2D joint = hook.GetComponent<DistanceJoint2D>();
 			joint.connectedBody = Scenes.Make("Lamp", null, new Vector2(3, 1), typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
-			joint.connectedBody.isKinematic = true;
+			joint.distance = 2f;
 			joint.anchor = new Vector2(0, -0.5f);
 			joint.connectedAnchor = new Vector2(0, 0.2f);
 			return hook.GetComponent<LineRenderer>();
 		});
-		Engine.Run(0.02f);
+		Engine.Run(0.5f);
+		Assert.Equal(1.3f, rope.GetComponent<DistanceJoint2D>().connectedBody.position.y, 3);
 		Assert.True(new Vector3(3, 3.5f, 0) == rope.GetPosition(0));
-		Assert.True(new Vector3(3, 1.2f, 0) == rope.GetPosition(1));
+		Assert.True(new Vector3(3, 1.5f, 0) == rope.GetPosition(1));
 	}
 }

@@ -49,13 +49,14 @@ public class ShadowTests : GameTest {
 	}
 
 	[Fact]
-	public void AShadowObjectCopiesItsShapeAndPushesNormalThingsOutOfIt () {
+	public void AShadowObjectCopiesItsShapeAndPushesThingsBackOutOfItWhenItsLightGoesOff () {
 		StartMainScene();
+		LightBehaviourScript light = null;
 		ShadowObjectBehaviorScript shadow = Build(() => {
-			ShadowObjectBehaviorScript made = Shadow(new Vector2(20, 3), 4f);
+			ShadowObjectBehaviorScript made = Shadow(new Vector2(20, 0.5f), 6f);
 			made.pushFromShadow = made.usedByEffector = true;
 			made.gameObject.AddComponent<PlatformEffector2D>();
-			Light(new Vector2(19, 3), 2f);
+			light = Light(new Vector2(20, 0.5f), 8f);
 			return made;
 		});
 		PolygonCollider2D[] colliders = shadow.GetComponents<PolygonCollider2D>();
@@ -63,14 +64,16 @@ public class ShadowTests : GameTest {
 		Assert.Contains(colliders[1], CollisionManager.shadowCollidersList);
 		Assert.True(colliders[1].usedByEffector && colliders[2].isTrigger);
 		Assert.True(Physics2D.GetIgnoreCollision(colliders[2], colliders[0]));
-		Engine.Run(0.1f);
-		GameObject thing = Build(() => Block("Thing", new Vector2(19, 3), 0.2f, 0.2f, "Normal Objects", false, typeof(Rigidbody2D), typeof(Recorder)));
-		thing.tag = "NormalPhysicsObject";
-		thing.GetComponent<Rigidbody2D>().isKinematic = true;
-		Engine.Run(0.05f);
-		thing.transform.position = new Vector3(21, 3, 0);
-		Engine.Run(0.05f);
-		Assert.Equal(new[] { "SetPushPoint", "StopPushing", "Push" }, thing.GetComponent<Recorder>().calls.Distinct());
+		GameObject[] things = Build(() => new[] {
+			Scenes.Lamp("Lamp", null, new Vector2(19, 3)),
+			Block("Box", new Vector2(21, 3), 0.5f, 0.5f, "Normal Objects", false, typeof(Rigidbody2D), typeof(NormalObjectBehaviourScript))
+		});
+		things[1].tag = "NormalPhysicsObject";
+		Engine.Run(1f);
+		Assert.All(things, thing => Assert.Equal(0f, thing.GetComponent<Collider2D>().bounds.min.y, 2));
+		light.meshRenderer.enabled = false;
+		Engine.Run(1f);
+		Assert.All(things, thing => Assert.Equal(1f, thing.GetComponent<Collider2D>().bounds.min.y, 2));
 	}
 
 	[Fact]
@@ -154,6 +157,12 @@ public class CameraTests : GameTest {
 		cam.SendMessage("LockY", area.transform);
 		Engine.Run(3f);
 		Assert.Equal(4f, cam.position.y, 1);
+		cam.SendMessage("LockPositionXY", new Vector2(3, 1));
+		Engine.Run(3f);
+		Assert.True(new Vector2(3, 1) == (Vector2)cam.position);
+		cam.SendMessage("LockXY", Build(() => Block("Small", new Vector2(-2, 2), 4f, 4f, "Default", true)).transform);
+		Engine.Run(3f);
+		Assert.True(new Vector2(-2, 2) == (Vector2)cam.position);
 	}
 
 	[Fact]
@@ -200,6 +209,10 @@ public class CameraTests : GameTest {
 		Assert.Equal(Screen.height, DissolveShadowCamera.renderTexture.height);
 		Assert.Same(DissolveShadowCamera.renderTexture, dissolve.dissolveShadowMaterial.GetTexture("_OldTex"));
 		Assert.Same(DissolveShadowCamera.renderTexture, dissolve.dissolveObjectMaterial.GetTexture("_DissolvePower"));
+		dissolve.enabled = false;
+		dissolve.dissolveShadowMaterial.SetTexture("_OldTex", null);
+		Engine.Run(0.02f);
+		Assert.Null(dissolve.dissolveShadowMaterial.GetTexture("_OldTex"));
 	}
 
 	[Fact]
@@ -288,5 +301,13 @@ public class MeshTests : GameTest {
 		Delegate both = first + second;
 		Assert.True(SVGDeleagate.IsRegistered(both, second));
 		Assert.False(SVGDeleagate.IsRegistered(first, second) || SVGDeleagate.IsRegistered(both, (Action)both));
+		Action none = Handler;
+		Action<int> one = Handler;
+		Action<int, int> two = Handler;
+		Assert.True(SVGDeleagate.IsRegistered(none, Handler) && SVGDeleagate.IsRegistered<int>(one, Handler) && SVGDeleagate.IsRegistered<int, int>(two, Handler));
 	}
+
+	void Handler () { }
+	void Handler (int a) { }
+	void Handler (int a, int b) { }
 }

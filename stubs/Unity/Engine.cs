@@ -265,8 +265,8 @@ namespace UnityEngine
 			foreach (Camera camera in Live<Camera>().Where(c => c.enabled).ToList()) {
 				RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
 				RenderTexture destination = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
-				foreach (Component c in camera.gameObject.components.ToList()) {
-					Call(c, "OnRenderImage", new object[] { source, destination });
+				foreach (Behaviour behaviour in camera.gameObject.components.OfType<Behaviour>().Where(b => b.enabled).ToList()) {
+					Call(behaviour, "OnRenderImage", new object[] { source, destination });
 				}
 			}
 			labels.Clear();

@@ -14,6 +14,7 @@ namespace UnityEngine
 		public bool isKinematic;
 		public float mass = 1f;
 		internal Vector2 force;
+		internal Vector2 moved;
 		float angle;
 
 		public Vector2 position {
@@ -114,9 +115,12 @@ namespace UnityEngine
 			return boxes;
 		}
 
-		/// <summary>Tests the polygon itself, even-odd over every path.</summary>
+		/// <summary>Tests the polygon itself, even-odd over every path; a disabled collider has no shape.</summary>
 		public override bool OverlapPoint(Vector2 point)
 		{
+			if (!enabled) {
+				return false;
+			}
 			Vector2 p = transform.InverseTransformPoint(point);
 			bool inside = false;
 			foreach (Vector2[] path in paths) {
@@ -187,6 +191,7 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		const float contactTolerance = 0.01f;
+		const float maxLinearCorrection = 0.2f;
 		static HashSet<long> ignored = new HashSet<long>();
 		static Dictionary<long, Collider2D[]> contacts = new Dictionary<long, Collider2D[]>();
 
@@ -240,6 +245,12 @@ namespace UnityEngine
 			// Collision messages report the velocities that the bodies came in with.
 			Dictionary<Rigidbody2D, Vector2> velocities = new Dictionary<Rigidbody2D, Vector2>();
 			foreach (Rigidbody2D body in bodies) {
+				// A kinematic body moves only where it is put: its velocity is the move a tween gave it
+				// since the last step.
+				if (body.isKinematic) {
+					body.velocity = body.moved / step;
+				}
+				body.moved = Vector2.zero;
 				velocities[body] = body.velocity;
 				if (!body.isKinematic) {
 					body.velocity += (gravity * body.gravityScale + body.force / body.mass) * step;
@@ -255,20 +266,24 @@ namespace UnityEngine
 						Bounds[] boxes = Touch(own, other, 0f);
 						if (boxes != null) {
 							Vector2 normal = Separation(boxes[0], boxes[1], out float depth);
-							body.position -= normal * depth;
-							if (Vector3.Dot(body.velocity, normal) > 0) {
-								body.velocity = normal.x != 0 ? new Vector2(0, body.velocity.y) : new Vector2(body.velocity.x, 0);
+							// An overlap is corrected by at most maxLinearCorrection a step; the body
+							// takes the other body's velocity along the normal.
+							body.position -= normal * Math.Min(depth, maxLinearCorrection);
+							Vector2 carried = other.attachedRigidbody ? other.attachedRigidbody.velocity : Vector2.zero;
+							if (Vector3.Dot(body.velocity - carried, normal) > 0) {
+								body.velocity = normal.x != 0 ? new Vector2(carried.x, body.velocity.y) : new Vector2(body.velocity.x, carried.y);
 							}
 						}
 					}
 				}
 			}
 
-			foreach (DistanceJoint2D joint in Engine.Live<DistanceJoint2D>().Where(j => j.enabled && j.connectedBody && j.maxDistanceOnly)) {
-				Rigidbody2D own = joint.GetComponent<Rigidbody2D>();
-				Vector2 offset = joint.connectedBody.position - own.position;
-				if (offset.magnitude > joint.distance) {
-					joint.connectedBody.position = own.position + offset.normalized * joint.distance;
+			// A joint keeps the connected body's connectedAnchor within (or, unless maxDistanceOnly, at)
+			// its distance from its anchor, each in its own body's space.
+			foreach (DistanceJoint2D joint in Engine.Live<DistanceJoint2D>().Where(j => j.enabled && j.connectedBody)) {
+				Vector2 offset = joint.connectedBody.transform.TransformPoint(joint.connectedAnchor) - joint.transform.TransformPoint(joint.anchor);
+				if (offset.magnitude > joint.distance || !joint.maxDistanceOnly) {
+					joint.connectedBody.position += offset.normalized * joint.distance - offset;
 					float outward = Vector3.Dot(joint.connectedBody.velocity, offset.normalized);
 					if (outward > 0) {
 						joint.connectedBody.velocity -= offset.normalized * outward;

@@ -18,7 +18,7 @@ namespace SVGImporter.Utils
 			}
 			
 			for (int i = 0; i < invocationList.Length; i++) {
-				if(invocationList[i] == compare) {
+				if(invocationList[i].Equals(compare)) {
 					return true;
 				}
 			}
@@ -38,7 +38,7 @@ namespace SVGImporter.Utils
 			}
 			
 			for (int i = 0; i < invocationList.Length; i++) {
-				if(invocationList[i] == compare) {
+				if(invocationList[i].Equals(compare)) {
 					return true;
 				}
 			}
@@ -58,7 +58,7 @@ namespace SVGImporter.Utils
 			}
 			
 			for (int i = 0; i < invocationList.Length; i++) {
-				if(invocationList[i] == compare) {
+				if(invocationList[i].Equals(compare)) {
 					return true;
 				}
 			}
