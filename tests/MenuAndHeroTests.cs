@@ -224,6 +224,28 @@ public class HeroTests : GameTest {
 	}
 
 	[Fact]
+	public void AWalkIntoACratePushesItAndItStopsWithTheHeroMadeBeforeOrAfterIt () {
+		foreach (bool before in new[] { true, false }) {
+			Fresh();
+			System.Func<Transform> make = () => Build(() => Block("Crate", new Vector2(1.5f, 0.5f), 1f, 1f, "Normal Objects", false, typeof(Rigidbody2D))).transform;
+			Transform crate = before ? make() : null;
+			if (before) {
+				Object.DontDestroyOnLoad(crate);
+			}
+			StartMainScene();
+			crate = crate ?? make();
+			Engine.SetAxis("Horizontal", 1f);
+			Engine.Run(0.5f);
+			Engine.SetAxis("Horizontal", 0f);
+			Engine.Run(0.02f);
+			float stopped = crate.position.x;
+			Engine.Run(1f);
+			Assert.True(stopped > 2f);
+			Assert.Equal(stopped, crate.position.x, 2);
+		}
+	}
+
+	[Fact]
 	public void InTheAirTheHeroCannotPushIntoATouchedWall () {
 		StartMainScene();
 		Build(() => Block("Wall", new Vector2(0.95f, 4), 1f, 6f, "Platforms"));

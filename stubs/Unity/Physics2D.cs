@@ -266,12 +266,22 @@ namespace UnityEngine
 						Bounds[] boxes = Touch(own, other, 0f);
 						if (boxes != null) {
 							Vector2 normal = Separation(boxes[0], boxes[1], out float depth);
-							// An overlap is corrected by at most maxLinearCorrection a step; the body
-							// takes the other body's velocity along the normal.
-							body.position -= normal * Math.Min(depth, maxLinearCorrection);
-							Vector2 carried = other.attachedRigidbody ? other.attachedRigidbody.velocity : Vector2.zero;
+							// An overlap is corrected by at most maxLinearCorrection a step. Two bodies that are
+							// not kinematic share the correction by their masses, and neither keeps its velocity
+							// into the other; a body pushed out of a kinematic one takes its velocity along the normal.
+							Rigidbody2D pushed = other.attachedRigidbody;
+							bool shared = pushed && !pushed.isKinematic;
+							float correction = Math.Min(depth, maxLinearCorrection), share = shared ? pushed.mass / (body.mass + pushed.mass) : 1f;
+							body.position -= normal * correction * share;
+							Vector2 carried = pushed && pushed.isKinematic ? pushed.velocity : Vector2.zero;
 							if (Vector3.Dot(body.velocity - carried, normal) > 0) {
 								body.velocity = normal.x != 0 ? new Vector2(carried.x, body.velocity.y) : new Vector2(body.velocity.x, carried.y);
+							}
+							if (shared) {
+								pushed.position += normal * correction * (1f - share);
+								if (Vector3.Dot(pushed.velocity, normal) < 0) {
+									pushed.velocity = normal.x != 0 ? new Vector2(0f, pushed.velocity.y) : new Vector2(pushed.velocity.x, 0f);
+								}
 							}
 						}
 					}
