@@ -9,8 +9,6 @@ public class ColoredMesh : MonoBehaviour {
 	public Color32 meshColor = GameManager.lightColor;
 
 	void Start () {
-		MeshFilter meshFilter = GetComponent<MeshFilter>();
-		GameManager.DrawColoredMeshFromPolygonCollider2D(GetComponent<PolygonCollider2D>(), meshFilter, meshColor);
-		GameManager.ChangeColoredMeshColor(meshFilter, meshColor);
+		GameManager.DrawColoredMeshFromPolygonCollider2D(GetComponent<PolygonCollider2D>(), GetComponent<MeshFilter>(), meshColor);
 	}
 }

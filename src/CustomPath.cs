@@ -46,9 +46,9 @@ public class CustomPath : MonoBehaviour
 
     private void Awake()
     {
+        audioSource = GetComponent<AudioSource>();
         if (GetComponents<AudioSource>().Length > 1)
         {
-            audioSource = GetComponents<AudioSource>()[0];
             audioMovingSource = GetComponents<AudioSource>()[1];
         }
     }

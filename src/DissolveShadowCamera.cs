@@ -11,7 +11,11 @@ public class DissolveShadowCamera : MonoBehaviour
 	
 	void Start ()
 	{
-		// Sized once at start, so a later change of screen size keeps the old texture size.
+		// Sized once at start, so a later change of screen size keeps the old texture size. The
+		// texture of an earlier camera is released first.
+		if (renderTexture) {
+			renderTexture.Release();
+		}
 		renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);	//Create new RenderTexture with the screen resolution
 		renderTexture.Create();
 	}

@@ -62,9 +62,9 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            // Only this component is removed, not its object, and the volume and cursor setup
-            // below still runs for the copy.
-            Destroy(this);
+            // The copy's whole object is removed, and the volume and cursor setup below still
+            // runs for it.
+            Destroy(gameObject);
         }
 
         LoadVolume();
@@ -385,11 +385,13 @@ public class GameManager : MonoBehaviour
         Mesh mesh = new Mesh();
         Vector2[] colliderPoints = pc2.points;
         Vector3[] pathPointVectors3 = new Vector3[pointCount];
+        Color32[] colors = new Color32[pointCount];
 
         for (int p = 0; p < pointCount; p++)
         {
             Vector2 pointV2 = colliderPoints[p];
             pathPointVectors3[p] = new Vector3(pointV2.x, pointV2.y, 0f);
+            colors[p] = mColor;
         }
 
         Triangulator tr = new Triangulator(colliderPoints);
@@ -398,6 +400,7 @@ public class GameManager : MonoBehaviour
         mesh.vertices = pathPointVectors3;
         mesh.triangles = indices;
         mesh.uv = colliderPoints;
+        mesh.colors32 = colors;
         mesh.RecalculateNormals();
         mf.mesh = mesh;
     }

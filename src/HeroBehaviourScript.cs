@@ -379,7 +379,7 @@ public class HeroBehaviourScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Both tween sets start at time 0 with equal duration on the same colour.
+	/// Fades out over 0.5 s, then back in over 0.5 s.
 	/// </summary>
 	private void FadeOutIn() {
     	if (isFading) {
@@ -396,7 +396,7 @@ public class HeroBehaviourScript : MonoBehaviour {
 		
 		for (int i = 0; i < svgList.Length; i++) {
 			SVGRenderer svgR = svgList[i];
-			sequence.Insert(0, DOTween.To(() => svgR.color, x => svgR.color = x, Color.white, 0.5f).SetEase(Ease.Linear));
+			sequence.Insert(0.5f, DOTween.To(() => svgR.color, x => svgR.color = x, Color.white, 0.5f).SetEase(Ease.Linear));
 		}
 		
 		sequence.OnComplete (FadeOutInComplete);

@@ -75,7 +75,9 @@ public class LampBehaviourScript : MonoBehaviour {
 			float trigger = Input.GetAxis("TriggerRight");
 			if (trigger > 0.5f) {
 				TurnOn();
-				audioSource.Play();
+				if (!audioSource.isPlaying) {
+					audioSource.Play();
+				}
 			} else {
 				TurnOff();
 				if (audioSource.isPlaying) {

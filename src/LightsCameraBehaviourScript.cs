@@ -15,7 +15,10 @@ public class LightsCameraBehaviourScript : MonoBehaviour {
 			lightsCamera = GetComponent<Camera>();
 		}
 		
-		// Matches the lights camera zoom to the main camera every frame, including in edit mode.
-		lightsCamera.orthographicSize = Camera.main.orthographicSize;
+		// Matches the lights camera zoom to the main camera, when there is one, every frame,
+		// including in edit mode.
+		if (Camera.main) {
+			lightsCamera.orthographicSize = Camera.main.orthographicSize;
+		}
 	}
 }

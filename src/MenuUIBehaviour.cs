@@ -9,8 +9,8 @@ public class MenuUIBehaviour : MonoBehaviour {
 	void Awake () {
 
 		DontDestroyOnLoad(transform);
-		// The first instance becomes the persistent menu. Later duplicates only remove this
-		// component.
+		// The first instance becomes the persistent menu. Later duplicates remove their whole
+		// object.
 		if(menu == null) {
 			menu = this;
 			canvas = GetComponent<Canvas>();
@@ -19,7 +19,7 @@ public class MenuUIBehaviour : MonoBehaviour {
 			audioSource.ignoreListenerPause = true;
 		}
 		else {
-			Destroy(this);
+			Destroy(gameObject);
 		}
 	}
 

@@ -54,6 +54,7 @@ public class PolygonClipManager : MonoBehaviour {
 			}
 			else {
 				shadowScriptsList.Remove(shadowScript);
+				s--;
 			}
 
 		}

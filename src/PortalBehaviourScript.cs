@@ -68,7 +68,7 @@ public class PortalBehaviourScript : MonoBehaviour {
 			isTeleporting = true;
 
 			foreach (Animator an in signs) {
-				an.SetBool("turnOnLoop", true);
+				an.SetTrigger("turnOnLoop");
 			}
 
 			if (tooltipComponent) {

@@ -153,8 +153,9 @@ public class Switch : MonoBehaviour
 
 	bool CheckIfCanActivate() {
 		if (bigSigns.Length > 0) {
+			canActivate = true;
 			foreach (Transform t in bigSigns) {
-				canActivate = t.GetComponent<SignScript> ().isOn;
+				canActivate = canActivate && t.GetComponent<SignScript> ().isOn;
 			}
 		}
 

@@ -264,10 +264,11 @@ public class LevelTests : GameTest {
 		Switch lever = Build(() => {
 			Switch made = MakeSwitch(new Vector2(10, 1));
 			made.oneShotMode = made.turnMusicOn = true;
-			made.bigSigns = new[] { Scenes.Make("BigSign", null, Vector2.zero, typeof(Animator), typeof(SignScript)).transform };
+			made.bigSigns = new[] { 0, 1 }.Select(i => Scenes.Make("BigSign", null, Vector2.zero, typeof(Animator), typeof(SignScript)).transform).ToArray();
 			return made;
 		});
 		Recorder target = lever.target.GetComponent<Recorder>();
+		lever.bigSigns[1].GetComponent<SignScript>().TurnOn();
 		lever.SwitchOn();
 		Engine.Run(0.9f);
 		Assert.Empty(target.calls);

@@ -203,6 +203,7 @@ public class MenuTests : GameTest {
 			Engine.Run(0.1f);
 		}
 		Assert.Single(Object.FindObjectsOfType<GameManager>());
+		Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "GameManager" || t.name == "MenuCanvas"));
 		Assert.Single(Object.FindObjectsOfType<MenuUIBehaviour>());
 		Assert.Single(Object.FindObjectsOfType<EventSystemBehaviour>());
 		Assert.Single(Object.FindObjectsOfType<FPSDisplay>());

@@ -10,14 +10,16 @@ public class ObjectTests : GameTest {
 	public void TheHeroPicksUpLightsAndDropsTheLamp () {
 		StartMainScene();
 		LampBehaviourScript lamp = Build(() => Scenes.Lamp("Lamp", null, new Vector2(0.6f, 0.3f))).GetComponent<LampBehaviourScript>();
+		AudioSource hum = lamp.GetComponent<AudioSource>();
+		hum.clip = Scenes.Clip("hum");
 		Engine.Run(0.2f);
 		Hold("Use", 0.05f);
 		Assert.Same(lamp, Hero.lamp);
 		Assert.Same(Hero.transform.GetChild(0), lamp.transform.parent);
 		MeshRenderer light = lamp.transform.GetChild(2).GetComponent<MeshRenderer>();
 		Engine.SetAxis("TriggerRight", 0.6f);
-		Engine.Run(0.05f);
-		Assert.True(light.enabled);
+		Engine.Run(0.7f);
+		Assert.True(light.enabled && hum.time > 0.1f);
 		Assert.Equal(1, lamp.GetComponentsInChildren<SVGFrameAnimator>()[0].frameIndex);
 		Engine.SetAxis("TriggerRight", 0.4f);
 		Engine.Run(0.05f);

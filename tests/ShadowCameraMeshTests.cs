@@ -121,7 +121,7 @@ public class ShadowTests : GameTest {
 		Assert.True(lights[0].col.enabled && !lights[1].col.enabled);
 		Mesh mesh = lights[0].GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(lights[0].col.points.Select(p => (Vector3)p), mesh.vertices);
-		Assert.All(mesh.colors32, color => Assert.Equal(GameManager.lightColor, color));
+		Assert.Equal(mesh.vertices.Select(v => GameManager.lightColor), mesh.colors32);
 	}
 }
 

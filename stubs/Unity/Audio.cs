@@ -22,20 +22,29 @@ namespace UnityEngine
 		public bool mute;
 		public bool loop;
 		public bool ignoreListenerPause;
-		float playingUntil = -1f;
+		float playingFrom;
+		float clipUntil = -1f;
+		float oneShotUntil = -1f;
 
-		public bool isPlaying { get { return Time.unscaledTime < playingUntil; } }
+		public bool isPlaying { get { return Time.unscaledTime < Mathf.Max(clipUntil, oneShotUntil); } }
 
-		public void Play() { playingUntil = clip == null ? -1f : loop ? float.MaxValue : Time.unscaledTime + clip.length; }
+		/// <summary>How far into its clip Play has got; 0 when the clip isn't playing.</summary>
+		public float time { get { return Time.unscaledTime < clipUntil ? Time.unscaledTime - playingFrom : 0f; } }
+
+		public void Play()
+		{
+			playingFrom = Time.unscaledTime;
+			clipUntil = clip == null ? -1f : loop ? float.MaxValue : playingFrom + clip.length;
+		}
 
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
 		{
 			if (oneShot != null) {
-				playingUntil = Mathf.Max(playingUntil, Time.unscaledTime + oneShot.length);
+				oneShotUntil = Mathf.Max(oneShotUntil, Time.unscaledTime + oneShot.length);
 			}
 		}
 
-		public void Stop() { playingUntil = -1f; }
+		public void Stop() { clipUntil = oneShotUntil = -1f; }
 	}
 
 	public static class AudioListener

@@ -116,6 +116,7 @@ namespace UnityEngine
 		}
 
 		public bool Create() { return true; }
+		public void Release() { }
 	}
 
 	public static class Graphics
