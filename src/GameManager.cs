@@ -198,7 +198,9 @@ public class GameManager : MonoBehaviour
         savedLevelName = "MainScene";
         SaveGame();
         CameraFade.StartAlphaFade(Color.black, false, 2, 0, () => { SceneManager.LoadScene("MainScene"); });
-		Destroy (this);
+		// The reloaded MainScene's manager and menu take over from these.
+		Destroy (MenuUIBehaviour.menu.gameObject);
+		Destroy (gameObject);
     }
 
     public void NewGame()

@@ -157,6 +157,8 @@ public class MenuTests : GameTest {
 		Click("EndGame");
 		Engine.Run(2.1f);
 		Assert.NotSame(ended, Manager);
+		Assert.Same(MenuUIBehaviour.canvas.transform, Manager.panelMainMenu.transform.parent);
+		Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "GameManager" || t.name == "MenuCanvas"));
 		Assert.True(Manager.panelMainMenu.activeSelf);
 		Assert.Equal("MainScene", PlayerPrefs.GetString("savedLevelName"));
 		Assert.Equal(0, PlayerPrefs.GetInt("crystalsCollected"));
