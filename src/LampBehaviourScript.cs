@@ -158,9 +158,9 @@ public class LampBehaviourScript : MonoBehaviour {
 			
 			// This value is the tween duration: a quarter of the distance, e.g. 2 units takes 0.5
 			// s.
-			float speed = (pushPoint - (Vector2)transform.position).magnitude / 4;
+			float duration = (pushPoint - (Vector2)transform.position).magnitude / 4;
 			
-			transform.DOMove(pushPoint, speed, false).SetEase(Ease.Linear).OnComplete (PushTweenComplete);
+			transform.DOMove(pushPoint, duration, false).SetEase(Ease.Linear).OnComplete (PushTweenComplete);
 		}
 	}
 
