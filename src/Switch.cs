@@ -94,7 +94,7 @@ public class Switch : MonoBehaviour
 				HeroBehaviourScript.heroScript.StopMoving();
 			}
 
-            base.gameObject.SendMessage("SwitchedOn", SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("SwitchedOn", SendMessageOptions.DontRequireReceiver);
 
 			audioSource.Play ();
 		} else {
@@ -136,7 +136,7 @@ public class Switch : MonoBehaviour
 		target.gameObject.SendMessage (commandOn);
 		isSwitching = false;
 
-		base.gameObject.SendMessage("SwitchCompleted", SendMessageOptions.DontRequireReceiver);
+		gameObject.SendMessage("SwitchCompleted", SendMessageOptions.DontRequireReceiver);
 
 		// Requires MusicManager.manager whenever turnMusicOn is set.
 		if (turnMusicOn && !MusicManager.manager.audioMusic.isPlaying) {

@@ -128,6 +128,6 @@ public class Tooltip : MonoBehaviour
 				canActivate = false;
 				HideTooltip ();
 			}
-		};
+		}
 	}
 }
