@@ -80,7 +80,6 @@ public class GameManager : MonoBehaviour
         HeroBehaviourScript.heroScript.StopMoving();
 
         // The selection remembered here is used to reselect when a click clears the current one.
-        lastSelected = new GameObject();
         lastSelected = EventSystem.current.firstSelectedGameObject;
 
         if (gameState == GameState.RESTART_LEVEL)
